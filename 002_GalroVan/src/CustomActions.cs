@@ -20,13 +20,11 @@ namespace GalroVan
             Process[] myProc = Process.GetProcessesByName("SwipeMonitor");
             Process[] bioCntrlProc = Process.GetProcessesByName("BioControl");
 
-            // One try covers both loops, so a failure on any process skips every process after it,
-            // including all BioControl ones; the error is dropped and setup still succeeds.
-            try
+            // Each process has its own try, so a failure on one process does not skip the ones
+            // after it; the error is dropped and setup still succeeds.
+            foreach (Process proc in myProc)
             {
-
-
-                foreach (Process proc in myProc)
+                try
                 {
                     if (!proc.HasExited)
                     {
@@ -36,8 +34,15 @@ namespace GalroVan
                         proc.WaitForExit();
                     }
                 }
+                catch (Exception)
+                {
 
-                foreach (Process bioProc in bioCntrlProc)
+                }
+            }
+
+            foreach (Process bioProc in bioCntrlProc)
+            {
+                try
                 {
                     if (!bioProc.HasExited)
                     {
@@ -45,10 +50,10 @@ namespace GalroVan
                         bioProc.WaitForExit();
                     }
                 }
-            }
-            catch (Exception)
-            {
+                catch (Exception)
+                {
 
+                }
             }
 
             return ActionResult.Success;

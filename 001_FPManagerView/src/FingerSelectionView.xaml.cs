@@ -7,6 +7,7 @@ using System.Windows.Input;
 using System.ComponentModel;
 using winbioclasses;
 using winbiowrapper;
+using winbiowrapper.Types;
 using FPManager.View;
 using FPManager.Resources;
 using MessageBoxUtils;
@@ -118,6 +119,14 @@ namespace FPManager.View
         private bool RL = false;
 
         private List<FingerInfo> fingerInfoList;
+
+        /// <summary>
+        /// WinBioIdentify results other than success: no enrolled finger matched, the swipe could
+        /// not be read, the session was cancelled.
+        /// </summary>
+        private const uint WINBIO_E_UNKNOWN_ID = 0x80098003;
+        private const uint WINBIO_E_BAD_CAPTURE = 0x80098008;
+        private const uint WINBIO_E_CANCELED = 0x80098004;
 
         /// <summary>
         /// Indicates whether the view is currently loaded
@@ -236,7 +245,7 @@ namespace FPManager.View
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             int enrolledfingers_count = 0;
-            FMAWizard.pageControl = "FingerSelection";
+            ValidityFMAWizard.pageControl = "FingerSelection";
             winbiowrapper.Types.FingerPos[] enrolledFingers;
             // uncheckall raises Unchecked for boxes that were checked, hiding their enrolled
             // images. hideAllCircles then hides every layer, including hover, highlight and focus,
@@ -263,17 +272,17 @@ namespace FPManager.View
             FingerSelectionView.fingerVerifyStatus = finger_verify_status;
 
             //Button properties
-            FMAWizardView.gbtnBack.IsDefault = false;
+            ValidityFMAWizardView.gbtnBack.IsDefault = false;
             // IsDefault is false on both wizard buttons so that Return is not taken by a default
             // button and reaches UserControl_KeyDown. Back must be enabled because PageNavigation
             // invokes it through its automation peer, and Invoke throws ElementNotEnabledException
             // on a disabled button.
-            FMAWizardView.gbtnBack.IsEnabled = true;
+            ValidityFMAWizardView.gbtnBack.IsEnabled = true;
 
-            FMAWizardView.gbtnNext.IsDefault = false;
-            FMAWizardView.gbtnNext.IsEnabled = true;
+            ValidityFMAWizardView.gbtnNext.IsDefault = false;
+            ValidityFMAWizardView.gbtnNext.IsEnabled = true;
 
-            FMAWizardView.gTitleText.Text = FPManager.Resources.Strings.Str_AddOrRemoveFingerprints;
+            ValidityFMAWizardView.gTitleText.Text = FPManager.Resources.Strings.Str_AddOrRemoveFingerprints;
 
             // Restores the boxes of the enrolled fingers. isenrolledfinghighlighted is still false
             // here, so the Checked events these assignments raise leave
@@ -358,7 +367,7 @@ namespace FPManager.View
             // Focus raises GotFocus, which runs FocusCapture. The selection therefore starts as 6
             // with a mouse-style sensor and as 1 otherwise, and Return acts on that finger at
             // once.
-            if (FMAWizard.sensorStyle == FMAWizard.SensorStyle.Mouse)
+            if (ValidityFMAWizard.sensorStyle == ValidityFMAWizard.SensorStyle.Mouse)
             {
                 chk_RT.Focus(); //focus is right thumb for mouse style sensor
             }
@@ -653,7 +662,7 @@ namespace FPManager.View
                 if (MessageBoxUtils.WPFMessageBoxWindow.isDisplayed == false)
                 {
                     _result =
-                        MessageBoxUtils.WPFMessageBox.Show(Application.Current.MainWindow, FPManager.Resources.Strings.Str_SensornotConnected, FMAWizard.appTitle,
+                        MessageBoxUtils.WPFMessageBox.Show(Application.Current.MainWindow, FPManager.Resources.Strings.Str_SensornotConnected, ValidityFMAWizard.appTitle,
                         MessageBoxButton.OK, MessageBoxImage.Hand, MessageBoxResult.OK);
                     MessageBoxUtils.WPFMessageBoxWindow.isDisplayed = false;
                 }
@@ -776,7 +785,7 @@ namespace FPManager.View
                 if (MessageBoxUtils.WPFMessageBoxWindow.isDisplayed == false)
                 {
                     _result =
-                        MessageBoxUtils.WPFMessageBox.Show(Application.Current.MainWindow, FPManager.Resources.Strings.Str_SensornotConnected, FMAWizard.appTitle,
+                        MessageBoxUtils.WPFMessageBox.Show(Application.Current.MainWindow, FPManager.Resources.Strings.Str_SensornotConnected, ValidityFMAWizard.appTitle,
                         MessageBoxButton.OK, MessageBoxImage.Hand, MessageBoxResult.OK);
                     MessageBoxUtils.WPFMessageBoxWindow.isDisplayed = false;
                 }
@@ -868,7 +877,7 @@ namespace FPManager.View
                 if (MessageBoxUtils.WPFMessageBoxWindow.isDisplayed == false)
                 {
                     _result =
-                        MessageBoxUtils.WPFMessageBox.Show(Application.Current.MainWindow, FPManager.Resources.Strings.Str_SensornotConnected, FMAWizard.appTitle,
+                        MessageBoxUtils.WPFMessageBox.Show(Application.Current.MainWindow, FPManager.Resources.Strings.Str_SensornotConnected, ValidityFMAWizard.appTitle,
                         MessageBoxButton.OK, MessageBoxImage.Hand, MessageBoxResult.OK);
                     MessageBoxUtils.WPFMessageBoxWindow.isDisplayed = false;
                 }
@@ -997,7 +1006,7 @@ namespace FPManager.View
                 if (MessageBoxUtils.WPFMessageBoxWindow.isDisplayed == false)
                 {
                     _result =
-                        MessageBoxUtils.WPFMessageBox.Show(Application.Current.MainWindow, FPManager.Resources.Strings.Str_SensornotConnected, FMAWizard.appTitle,
+                        MessageBoxUtils.WPFMessageBox.Show(Application.Current.MainWindow, FPManager.Resources.Strings.Str_SensornotConnected, ValidityFMAWizard.appTitle,
                         MessageBoxButton.OK, MessageBoxImage.Hand, MessageBoxResult.OK);
                     MessageBoxUtils.WPFMessageBoxWindow.isDisplayed = false;
                 }
@@ -1093,7 +1102,7 @@ namespace FPManager.View
                 if (MessageBoxUtils.WPFMessageBoxWindow.isDisplayed == false)
                 {
                     _result =
-                        MessageBoxUtils.WPFMessageBox.Show(Application.Current.MainWindow, FPManager.Resources.Strings.Str_SensornotConnected, FMAWizard.appTitle,
+                        MessageBoxUtils.WPFMessageBox.Show(Application.Current.MainWindow, FPManager.Resources.Strings.Str_SensornotConnected, ValidityFMAWizard.appTitle,
                         MessageBoxButton.OK, MessageBoxImage.Hand, MessageBoxResult.OK);
                     MessageBoxUtils.WPFMessageBoxWindow.isDisplayed = false;
                 }
@@ -1218,7 +1227,7 @@ namespace FPManager.View
                 if (MessageBoxUtils.WPFMessageBoxWindow.isDisplayed == false)
                 {
                     _result =
-                        MessageBoxUtils.WPFMessageBox.Show(Application.Current.MainWindow, FPManager.Resources.Strings.Str_SensornotConnected, FMAWizard.appTitle,
+                        MessageBoxUtils.WPFMessageBox.Show(Application.Current.MainWindow, FPManager.Resources.Strings.Str_SensornotConnected, ValidityFMAWizard.appTitle,
                         MessageBoxButton.OK, MessageBoxImage.Hand, MessageBoxResult.OK);
                     MessageBoxUtils.WPFMessageBoxWindow.isDisplayed = false;
                 }
@@ -1311,7 +1320,7 @@ namespace FPManager.View
                 if (MessageBoxUtils.WPFMessageBoxWindow.isDisplayed == false)
                 {
                     _result =
-                        MessageBoxUtils.WPFMessageBox.Show(Application.Current.MainWindow, FPManager.Resources.Strings.Str_SensornotConnected, FMAWizard.appTitle,
+                        MessageBoxUtils.WPFMessageBox.Show(Application.Current.MainWindow, FPManager.Resources.Strings.Str_SensornotConnected, ValidityFMAWizard.appTitle,
                         MessageBoxButton.OK, MessageBoxImage.Hand, MessageBoxResult.OK);
                     MessageBoxUtils.WPFMessageBoxWindow.isDisplayed = false;
                 }
@@ -1435,7 +1444,7 @@ namespace FPManager.View
                 if (MessageBoxUtils.WPFMessageBoxWindow.isDisplayed == false)
                 {
                     _result =
-                        MessageBoxUtils.WPFMessageBox.Show(Application.Current.MainWindow, FPManager.Resources.Strings.Str_SensornotConnected, FMAWizard.appTitle,
+                        MessageBoxUtils.WPFMessageBox.Show(Application.Current.MainWindow, FPManager.Resources.Strings.Str_SensornotConnected, ValidityFMAWizard.appTitle,
                         MessageBoxButton.OK, MessageBoxImage.Hand, MessageBoxResult.OK);
                     MessageBoxUtils.WPFMessageBoxWindow.isDisplayed = false;
                 }
@@ -1531,7 +1540,7 @@ namespace FPManager.View
                 if (MessageBoxUtils.WPFMessageBoxWindow.isDisplayed == false)
                 {
                     _result =
-                        MessageBoxUtils.WPFMessageBox.Show(Application.Current.MainWindow, FPManager.Resources.Strings.Str_SensornotConnected, FMAWizard.appTitle,
+                        MessageBoxUtils.WPFMessageBox.Show(Application.Current.MainWindow, FPManager.Resources.Strings.Str_SensornotConnected, ValidityFMAWizard.appTitle,
                         MessageBoxButton.OK, MessageBoxImage.Hand, MessageBoxResult.OK);
                     MessageBoxUtils.WPFMessageBoxWindow.isDisplayed = false;
                 }
@@ -1653,7 +1662,7 @@ namespace FPManager.View
                 {
                     _result =
                         MessageBoxUtils.WPFMessageBox.Show(Application.Current.MainWindow, 
-                        FPManager.Resources.Strings.Str_SensornotConnected, FMAWizard.appTitle,
+                        FPManager.Resources.Strings.Str_SensornotConnected, ValidityFMAWizard.appTitle,
                         MessageBoxButton.OK, MessageBoxImage.Hand, MessageBoxResult.OK);
                     MessageBoxUtils.WPFMessageBoxWindow.isDisplayed = false;
                 }
@@ -1674,7 +1683,7 @@ namespace FPManager.View
             // Raises the wizard Back button's Click through its automation peer, as a real click
             // would, so Back's own handling picks the next page. Window_Loaded enables Back,
             // because Invoke on a disabled button throws.
-            ButtonAutomationPeer backButtonAutomationPeer = new ButtonAutomationPeer(FMAWizardView.gbtnBack);
+            ButtonAutomationPeer backButtonAutomationPeer = new ButtonAutomationPeer(ValidityFMAWizardView.gbtnBack);
             // ButtonAutomationPeer supports the Invoke pattern, so the cast does not give null.
             IInvokeProvider invokeProv = backButtonAutomationPeer.GetPattern(PatternInterface.Invoke) as IInvokeProvider;
             invokeProv.Invoke();
@@ -1860,16 +1869,16 @@ namespace FPManager.View
 
             // Window_Loaded sets this to "FingerSelection", and it is cleared whenever the view
             // unloads.
-            FMAWizard.pageControl = String.Empty;
+            ValidityFMAWizard.pageControl = String.Empty;
         }
 
         /// <summary>
-        /// PasswordView.isEnrolled is cleared before the Back invoke, so it is already false when
+        /// ValidityFMAPasswordView.isEnrolled is cleared before the Back invoke, so it is already false when
         /// the next page is chosen.
         /// </summary>
         private void LoadPasswordWindow()
         {
-            PasswordView.isEnrolled = false;
+            ValidityFMAPasswordView.isEnrolled = false;
             PageNavigation();
         }
 
@@ -1994,6 +2003,98 @@ namespace FPManager.View
         #region THREADING
 
         //////////////////////////////////////////////////////////////////////////// 
+        // Name: ThreadWorker_DoWork 
+        //
+        // Parameters:  sender - BackgroundWorker 
+        //              e - DoWork Event Argument  
+        // Return value : none 
+        // Function : ThreadWorker_DoWork - keeps a session open while the view is loaded and
+        // identifies each finger swiped on the sensor among the user's enrolled fingers
+        // 
+        // Implementation notes : a matched finger's highlight and the status text show until its
+        // FingerInfo timer ticks; a failed match uses entry 0, which has no highlight of its own.
+        // UserControl_Unloaded cancels and closes the session, which ends the loop.
+        ///////////////////////////////////////////////////////////////////////////// 
+        void ThreadWorker_DoWork(object sender, DoWorkEventArgs e)
+        {
+            BackgroundWorker worker = sender as BackgroundWorker;
+            IntPtr session = IntPtr.Zero;
+            uint hResult = winbioclasses.WinBioAPIS.WinBioOpenSession(WINBIO_BIOMETRIC_TYPE.WINBIO_TYPE_FINGERPRINT,
+                WINBIO_POOL_TYPE.WINBIO_POOL_SYSTEM, WINBIO_SESSION_FLAGS.WINBIO_FLAG_DEFAULT, IntPtr.Zero, 0, IntPtr.Zero, ref session);
+
+            if (hResult != 0)
+            {
+                // Without a session fingers are still added and removed, only not identified.
+                string failText = (hResult == 0x80098032) ? Strings.Str_Biometrics_Off : Strings.Str_SensornotConnected;
+                this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new SimpleDelegate(delegate()
+                {
+                    finger_verify_status.Text = failText;
+                }));
+                return;
+            }
+            hSession = session;
+
+            // A newer view, or the unload, replaces or clears hSession; this loop then ends.
+            while (isViewLoaded && !worker.CancellationPending && hSession == session)
+            {
+                uint unitId = 0;
+                WINBIO_IDENTITY identity = new WINBIO_IDENTITY();
+                WINBIO_BIOMETRIC_SUBTYPE subfactor = WINBIO_BIOMETRIC_SUBTYPE.WINBIO_SUBTYPE_NO_INFORMATION;
+                WINBIO_REJECT_DETAIL reject = WINBIO_REJECT_DETAIL.WINBIO_FP_SUCCESS;
+
+                // Blocks until a finger is swiped or the session is cancelled.
+                sessionLock = true;
+                hResult = winbioclasses.WinBioAPIS.WinBioIdentify(session, ref unitId, ref identity, ref subfactor, ref reject);
+                sessionLock = false;
+
+                FingerInfo finger = null;
+                string status;
+                if (hResult == 0)
+                {
+                    for (int i = 1; i <= maxFingers; i++)
+                    {
+                        if (Functions.DetermineSubfactor(i) == subfactor)
+                        {
+                            finger = fingerInfoList[i];
+                        }
+                    }
+                    status = Strings.Str_VerifySuccess;
+                }
+                else if (hResult == WINBIO_E_UNKNOWN_ID)
+                {
+                    status = Functions.isTouchSensor ? Strings.Str_VerifyFailed_touch : Strings.Str_VerifyFailed;
+                }
+                else if (hResult == WINBIO_E_BAD_CAPTURE)
+                {
+                    status = Functions.isTouchSensor ? Strings.Str_VerifyBadSwipe_touch : Strings.Str_VerifyBadSwipe;
+                }
+                else if (hResult == WINBIO_E_CANCELED)
+                {
+                    break;
+                }
+                else
+                {
+                    // The sensor went away or the store cannot be read: the user is told once.
+                    this.Dispatcher.Invoke(DispatcherPriority.Normal, new SimpleDelegate(ShowEnumBiometricFailMessage));
+                    break;
+                }
+
+                if (finger == null)
+                {
+                    finger = fingerInfoList[0];
+                }
+                this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, new SimpleDelegate(delegate()
+                {
+                    if (finger.m_fingerNum != 0)
+                        finger.m_highlightImage.Visibility = Visibility.Visible;
+                    finger_verify_status.Text = status;
+                    finger.m_verifyTimer.Stop();
+                    finger.m_verifyTimer.Start();
+                }));
+            }
+        }
+
+        //////////////////////////////////////////////////////////////////////////// 
         // Name: ThreadWorker_RunWorkerCompleted 
         //
         // Parameters:  sender - BackgroundWorker 
@@ -2027,7 +2128,7 @@ namespace FPManager.View
                 MessageBoxUtils.WPFMessageBox.Show(
                     System.Windows.Application.Current.MainWindow,
                     FPManager.Resources.Strings.Str_EnumBiometricFail,
-                    FMAWizard.appTitle, MessageBoxButton.OK,
+                    ValidityFMAWizard.appTitle, MessageBoxButton.OK,
                     MessageBoxImage.Exclamation, MessageBoxResult.OK);
                 MessageBoxUtils.WPFMessageBoxWindow.isDisplayed = false;
             }

@@ -10,7 +10,6 @@ using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using FPManager.ViewModel;
-using FPManager.Utils;
 using FPManager.Resources;
 using MessageBoxUtils;
 using System.Windows.Automation.Peers;
@@ -141,7 +140,7 @@ namespace FPManager.View
             FingerSwipeView.enrolled = false;
             FingerSwipeView.swipecount = 0;
             FingerSwipeView.selectedfinger = FingerSelectionView.selectedfingerforenrollment;
-            FMAWizardView.gbtnBack.IsDefault = true;
+            ValidityFMAWizardView.gbtnBack.IsDefault = true;
             Functions.NumberofSensors();
 
             SetupForSensorType();
@@ -154,12 +153,12 @@ namespace FPManager.View
         /// </summary>
         private void GetRegistySettings()
         {
-            RegistryKey basekey = FMAWizard.baseRegistryKey;
+            RegistryKey basekey = ValidityFMAWizard.baseRegistryKey;
             RegistryKey subkey = null;
 
             try
             {
-                subkey = basekey.OpenSubKey(FMAWizard.fmaSubKey);
+                subkey = basekey.OpenSubKey(ValidityFMAWizard.fmaSubKey);
                 if (subkey != null)
                 {
                     enrollStyle = (EnrollStyle)subkey.GetValue(enrollStyleRegKey);
@@ -286,8 +285,8 @@ namespace FPManager.View
             guided2BottomStoryboard = (Storyboard)this.Resources["Guided2BottomStoryboard"];
 
             cancelEnroll = false;
-            FMAWizard.b_isSuspend = false;
-            FMAWizardView.gTitleText.Text = Strings.Str_EnrollFingerprint;
+            ValidityFMAWizard.b_isSuspend = false;
+            ValidityFMAWizardView.gTitleText.Text = Strings.Str_EnrollFingerprint;
             enroll_prompt.Text = beginCapturePrompt;
 
             fpBackBrush = new SolidColorBrush();
@@ -318,7 +317,7 @@ namespace FPManager.View
             CurrentlyEnrollling.Source = new BitmapImage(new Uri("pack://application:,,,/FPManager;component/View/Resources/Images/Enrolling" + lb_currentfinger + ".png"));
 
             Functions.ConfigLED(Functions.HP_SENSOR_LED_STATE_ACTIVE);
-            FMAWizard.pageControl = "Enrollment";
+            ValidityFMAWizard.pageControl = "Enrollment";
 
             m_BackgroundWorker.RunWorkerAsync();
         }
@@ -387,9 +386,9 @@ namespace FPManager.View
         /// </summary>
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
         {
-            FMAWizard.pageControl = string.Empty;
-            FMAWizard.bRemoveComplete = false;
-            FMAWizard.bConsoleDisConnect = false;
+            ValidityFMAWizard.pageControl = string.Empty;
+            ValidityFMAWizard.bRemoveComplete = false;
+            ValidityFMAWizard.bConsoleDisConnect = false;
         }
 
 
@@ -499,7 +498,7 @@ namespace FPManager.View
 
                 else if ((FingerSwipeView.duplicatefinger == true) && !(WPFMessageBoxWindow.isDisplayed))
                 {
-                    _result = WPFMessageBox.Show(Application.Current.MainWindow, Strings.Str_AlreadyEnrolledFinger, FMAWizard.appTitle,
+                    _result = WPFMessageBox.Show(Application.Current.MainWindow, Strings.Str_AlreadyEnrolledFinger, ValidityFMAWizard.appTitle,
                        MessageBoxButton.OK, MessageBoxImage.Exclamation, MessageBoxResult.OK, MessageBoxOptions.None);
                     WPFMessageBoxWindow.isDisplayed = false;
                 }
@@ -513,7 +512,7 @@ namespace FPManager.View
             {
                 if ((!FingerSwipeView.cancelEnroll) && (noSensorconnected == false) && !(WPFMessageBoxWindow.isDisplayed))
                 {
-                    _result = WPFMessageBox.Show(Application.Current.MainWindow, Strings.Str_Enrollmentfail, FMAWizard.appTitle,
+                    _result = WPFMessageBox.Show(Application.Current.MainWindow, Strings.Str_Enrollmentfail, ValidityFMAWizard.appTitle,
                         MessageBoxButton.OK, MessageBoxImage.Stop, MessageBoxResult.OK, MessageBoxOptions.None);
                     WPFMessageBoxWindow.isDisplayed = false;
 
@@ -532,7 +531,7 @@ namespace FPManager.View
         {
             if (!FingerSwipeView.cancelEnroll)
             {
-                ButtonAutomationPeer peer = new ButtonAutomationPeer(FMAWizardView.gbtnNext);
+                ButtonAutomationPeer peer = new ButtonAutomationPeer(ValidityFMAWizardView.gbtnNext);
                 IInvokeProvider invokeProv;
                 invokeProv = peer.GetPattern(PatternInterface.Invoke) as IInvokeProvider;
                 invokeProv.Invoke();
@@ -607,7 +606,7 @@ namespace FPManager.View
         /// </summary>
         private void cancel_Click(object sender, RoutedEventArgs e)
         {
-            ButtonAutomationPeer peer = new ButtonAutomationPeer(FMAWizardView.gbtnBack);
+            ButtonAutomationPeer peer = new ButtonAutomationPeer(ValidityFMAWizardView.gbtnBack);
             IInvokeProvider invokeProv;
             invokeProv = peer.GetPattern(PatternInterface.Invoke) as IInvokeProvider;
             invokeProv.Invoke();
@@ -1098,7 +1097,7 @@ namespace FPManager.View
                         }
                         else
                         {
-                            FMAWizard.bRemoveComplete = false;
+                            ValidityFMAWizard.bRemoveComplete = false;
 
                             bool capturing = true;
                             while (capturing)

@@ -82,8 +82,8 @@ namespace FPManager.View
                 return;
             }
 
-            // Zero means the two entries compare equal under the current culture's rules.
-            int compareval = String.Compare(this.Password,this.ConfirmPassword);
+            // Zero means the two entries are the same, character for character.
+            int compareval = String.CompareOrdinal(this.Password,this.ConfirmPassword);
             if (compareval == 0)
             {
                 try

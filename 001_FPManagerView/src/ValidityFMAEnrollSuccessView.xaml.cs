@@ -5,7 +5,6 @@ using System.Windows.Media;
 using Microsoft.Win32;
 using System.Diagnostics;
 using System.ServiceProcess;
-using FPManager.DataModel;
 
 namespace FPManager.View
 {
@@ -20,7 +19,7 @@ namespace FPManager.View
             InitializeComponent();
             // Records that the session has reached the enrolment-success step as soon as this view
             // is built.
-            ValidityFMAFingerSwipeView.sessionstate="EnrollSuccess";
+            FingerSwipeView.sessionstate="EnrollSuccess";
         }
 
         private void getstarted_Click(object sender, RoutedEventArgs e)
@@ -76,11 +75,11 @@ web_label.Visibility = Visibility.Hidden;
             }
 
             // With zero fingers enrolled, the image and title stay hidden as set in the XAML.
-            if (ValidityFMAFingerSwipeView.enrolledfingers > 0)
+            if (FingerSwipeView.enrolledfingers > 0)
             {
                 Success_img.Visibility = Visibility.Visible;
                 title_lbl.Visibility = Visibility.Visible;
-                title_lbl.Text = string.Format(FPManager.Resources.Strings.Str_EnrolledFingerMsg, ValidityFMAFingerSwipeView.enrolledfingers);
+                title_lbl.Text = string.Format(FPManager.Resources.Strings.Str_EnrolledFingerMsg, FingerSwipeView.enrolledfingers);
             }
         }
     }

@@ -69,9 +69,9 @@ namespace FPManager.View
             // The field is static, so without this reset a new page would start with the pick from
             // an earlier instance.
             selectedfingerforenrollment = 0;
-            ValidityFMAFingerSwipeView.enrolled = false;
+            FingerSwipeView.enrolled = false;
             this.finger_selection_msg.Text = Strings.FingerSelectionPage_LabelText1;
-            ValidityFMAFingerSwipeView.sessionstate = "SelectionView";
+            FingerSwipeView.sessionstate = "SelectionView";
             #region fixedissue_ValidityInuse
             // One-shot timer. About a second after construction it makes Next the Enter default
             // and then stops itself. Window_Loaded normally runs before the tick and clears
@@ -1342,9 +1342,9 @@ namespace FPManager.View
              CheckBox chk = sender as CheckBox;
              chk.Style = null;
              string finger = chk.Tag.ToString();
-             // The pick is handed to ValidityFMAFingerSwipeView before it is cleared. Swapping
+             // The pick is handed to FingerSwipeView before it is cleared. Swapping
              // these two lines would always hand over 0.
-             ValidityFMAFingerSwipeView.selectedfinger = selectedfingerforenrollment;             
+             FingerSwipeView.selectedfinger = selectedfingerforenrollment;             
              // With no box focused, Enter in UserControl_KeyDown does nothing.
              selectedfingerforenrollment = 0;
              switch(finger)
@@ -1478,9 +1478,9 @@ namespace FPManager.View
         private void LoadPasswordWindow()
         {
             // Runs after a delete that returned 0 while delete_template was set. isEnrolled on
-            // WelcomePageView is cleared before the page moves on.
+            // ValidityFMAPasswordView is cleared before the page moves on.
             ValidityFMAWizardView.gbtnBack.Foreground = System.Windows.Media.Brushes.White;
-            WelcomePageView.isEnrolled = false;
+            ValidityFMAPasswordView.isEnrolled = false;
             PageNavigation();
         }
 

@@ -148,6 +148,24 @@ namespace FPManager.Resources {
             }
         }
         
+        public static string Str_AddOrRemoveFingerprints {
+            get {
+                return ResourceManager.GetString("Str_AddOrRemoveFingerprints", resourceCulture);
+            }
+        }
+        
+        public static string Str_AddRemovePrompt {
+            get {
+                return ResourceManager.GetString("Str_AddRemovePrompt", resourceCulture);
+            }
+        }
+        
+        public static string Str_AddRemovePromptSwipe {
+            get {
+                return ResourceManager.GetString("Str_AddRemovePromptSwipe", resourceCulture);
+            }
+        }
+        
         public static string Str_AlreadyEnrolledFinger {
             get {
                 return ResourceManager.GetString("Str_AlreadyEnrolledFinger", resourceCulture);
@@ -157,6 +175,18 @@ namespace FPManager.Resources {
         public static string Str_BadSwipe {
             get {
                 return ResourceManager.GetString("Str_BadSwipe", resourceCulture);
+            }
+        }
+        
+        public static string Str_BadTouch {
+            get {
+                return ResourceManager.GetString("Str_BadTouch", resourceCulture);
+            }
+        }
+        
+        public static string Str_BadTouchGuided {
+            get {
+                return ResourceManager.GetString("Str_BadTouchGuided", resourceCulture);
             }
         }
         
@@ -232,9 +262,27 @@ namespace FPManager.Resources {
             }
         }
         
+        public static string Str_Enroll_Title {
+            get {
+                return ResourceManager.GetString("Str_Enroll_Title", resourceCulture);
+            }
+        }
+        
+        public static string Str_EnrollComplete {
+            get {
+                return ResourceManager.GetString("Str_EnrollComplete", resourceCulture);
+            }
+        }
+        
         public static string Str_EnrolledFingerMsg {
             get {
                 return ResourceManager.GetString("Str_EnrolledFingerMsg", resourceCulture);
+            }
+        }
+        
+        public static string Str_EnrollFingerprint {
+            get {
+                return ResourceManager.GetString("Str_EnrollFingerprint", resourceCulture);
             }
         }
         
@@ -244,9 +292,21 @@ namespace FPManager.Resources {
             }
         }
         
+        public static string Str_EnrollmentFailed {
+            get {
+                return ResourceManager.GetString("Str_EnrollmentFailed", resourceCulture);
+            }
+        }
+        
         public static string Str_EnrollSuccess {
             get {
                 return ResourceManager.GetString("Str_EnrollSuccess", resourceCulture);
+            }
+        }
+        
+        public static string Str_EnrollSuccessMessage {
+            get {
+                return ResourceManager.GetString("Str_EnrollSuccessMessage", resourceCulture);
             }
         }
         
@@ -256,9 +316,57 @@ namespace FPManager.Resources {
             }
         }
         
+        public static string Str_FingerAlreadyEnrolled {
+            get {
+                return ResourceManager.GetString("Str_FingerAlreadyEnrolled", resourceCulture);
+            }
+        }
+        
+        public static string Str_FingerprintEnrolled {
+            get {
+                return ResourceManager.GetString("Str_FingerprintEnrolled", resourceCulture);
+            }
+        }
+        
+        public static string Str_FingerprintReaderNotDeected {
+            get {
+                return ResourceManager.GetString("Str_FingerprintReaderNotDeected", resourceCulture);
+            }
+        }
+        
+        public static string Str_FingerSelection1 {
+            get {
+                return ResourceManager.GetString("Str_FingerSelection1", resourceCulture);
+            }
+        }
+        
+        public static string Str_FingerSelection2 {
+            get {
+                return ResourceManager.GetString("Str_FingerSelection2", resourceCulture);
+            }
+        }
+        
+        public static string Str_FingerSelection_Title {
+            get {
+                return ResourceManager.GetString("Str_FingerSelection_Title", resourceCulture);
+            }
+        }
+        
         public static string Str_Identifyattempts {
             get {
                 return ResourceManager.GetString("Str_Identifyattempts", resourceCulture);
+            }
+        }
+        
+        public static string Str_LiftAndPlaceFinger {
+            get {
+                return ResourceManager.GetString("Str_LiftAndPlaceFinger", resourceCulture);
+            }
+        }
+        
+        public static string Str_LiftAndPlaceFingerArea {
+            get {
+                return ResourceManager.GetString("Str_LiftAndPlaceFingerArea", resourceCulture);
             }
         }
         
@@ -298,9 +406,33 @@ namespace FPManager.Resources {
             }
         }
         
+        public static string Str_PlaceFinger {
+            get {
+                return ResourceManager.GetString("Str_PlaceFinger", resourceCulture);
+            }
+        }
+        
+        public static string Str_PlaceFingerArea {
+            get {
+                return ResourceManager.GetString("Str_PlaceFingerArea", resourceCulture);
+            }
+        }
+        
         public static string Str_PoorQualitySwipe {
             get {
                 return ResourceManager.GetString("Str_PoorQualitySwipe", resourceCulture);
+            }
+        }
+        
+        public static string Str_RemoveFingerprint {
+            get {
+                return ResourceManager.GetString("Str_RemoveFingerprint", resourceCulture);
+            }
+        }
+        
+        public static string Str_RemoveFingerprintMessage {
+            get {
+                return ResourceManager.GetString("Str_RemoveFingerprintMessage", resourceCulture);
             }
         }
         
@@ -340,6 +472,12 @@ namespace FPManager.Resources {
             }
         }
         
+        public static string Str_TooFastTouch {
+            get {
+                return ResourceManager.GetString("Str_TooFastTouch", resourceCulture);
+            }
+        }
+        
         public static string Str_TooHighSwipe {
             get {
                 return ResourceManager.GetString("Str_TooHighSwipe", resourceCulture);
@@ -373,6 +511,12 @@ namespace FPManager.Resources {
         public static string Str_TooSlowSwipe {
             get {
                 return ResourceManager.GetString("Str_TooSlowSwipe", resourceCulture);
+            }
+        }
+        
+        public static string Str_UnknownError {
+            get {
+                return ResourceManager.GetString("Str_UnknownError", resourceCulture);
             }
         }
         
@@ -418,9 +562,21 @@ namespace FPManager.Resources {
             }
         }
         
+        public static string Str_WaitForSwipe {
+            get {
+                return ResourceManager.GetString("Str_WaitForSwipe", resourceCulture);
+            }
+        }
+        
         public static string Str_WaitingForSwipe {
             get {
                 return ResourceManager.GetString("Str_WaitingForSwipe", resourceCulture);
+            }
+        }
+        
+        public static string Str_WaitingForSwipeAgain {
+            get {
+                return ResourceManager.GetString("Str_WaitingForSwipeAgain", resourceCulture);
             }
         }
         

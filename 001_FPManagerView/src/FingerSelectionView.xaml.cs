@@ -5,6 +5,7 @@ using System.Windows.Automation.Peers;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.ComponentModel;
+using System.Security.Principal;
 using winbioclasses;
 using winbiowrapper;
 using winbiowrapper.Types;
@@ -2047,9 +2048,16 @@ namespace FPManager.View
                 hResult = winbioclasses.WinBioAPIS.WinBioIdentify(session, ref unitId, ref identity, ref subfactor, ref reject);
                 sessionLock = false;
 
+                // The view unloaded, or a newer one took over, while the call waited.
+                if (hSession != session)
+                {
+                    break;
+                }
+
                 FingerInfo finger = null;
                 string status;
-                if (hResult == 0)
+                if (hResult == 0 && identity.Type == WINBIO_IDENTITY_TYPE.WINBIO_ID_TYPE_SID &&
+                    new SecurityIdentifier(identity.AccountSid, 0) == WindowsIdentity.GetCurrent().User)
                 {
                     for (int i = 1; i <= maxFingers; i++)
                     {
@@ -2060,8 +2068,9 @@ namespace FPManager.View
                     }
                     status = Strings.Str_VerifySuccess;
                 }
-                else if (hResult == WINBIO_E_UNKNOWN_ID)
+                else if (hResult == 0 || hResult == WINBIO_E_UNKNOWN_ID)
                 {
+                    // Another user's finger, or no enrolled finger at all.
                     status = Functions.isTouchSensor ? Strings.Str_VerifyFailed_touch : Strings.Str_VerifyFailed;
                 }
                 else if (hResult == WINBIO_E_BAD_CAPTURE)

@@ -1,7 +1,5 @@
-using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Threading;
 using FPManager.Resources;
 using winbioclasses;
 
@@ -44,29 +42,27 @@ namespace FPManager.View
             ValidityFMAWizardView.gTitleText.Text = Strings.PageDisplayName_Password;
             ValidityFMAWizardView.gbtnNext.IsDefault = true;
             password_box.Focus();
-
-            // An account without a password first gets one; SetWindowsPassword then presses Next.
-            int blankCheck = Win32.CheckWindowsPassword(string.Empty);
-            if (blankCheck == 0 || blankCheck == ERROR_ACCOUNT_RESTRICTION)
-            {
-                Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(delegate()
-                {
-                    SetWindowsPassword setPassword = new SetWindowsPassword();
-                    setPassword.Owner = Window.GetWindow(this);
-                    setPassword.ShowDialog();
-                }));
-            }
         }
 
         /// <summary>
         /// Called by the wizard's Next: true, with mypwd set, when the typed password is the
-        /// account's; otherwise the user is told and stays on this page.
+        /// account's; otherwise the user is told and stays on this page. An account that has no
+        /// password (Next with the box empty) first gets one in SetWindowsPassword, which presses
+        /// Next again itself.
         /// </summary>
         public bool VerifyPassword()
         {
             string message = null;
             if (password_box.Password.Length == 0)
             {
+                int blankCheck = Win32.CheckWindowsPassword(string.Empty);
+                if (blankCheck == 0 || blankCheck == ERROR_ACCOUNT_RESTRICTION)
+                {
+                    SetWindowsPassword setPassword = new SetWindowsPassword();
+                    setPassword.Owner = Window.GetWindow(this);
+                    setPassword.ShowDialog();
+                    return false;
+                }
                 message = Strings.Str_ValidPassword;
             }
             else if (Win32.CheckWindowsPassword(password_box.Password) != 0)

@@ -85,8 +85,7 @@ namespace winbioclasses
             count = 0;
 
             if (NumberofSensors() > 0 &&
-                WinBioAPIS.WinBioOpenSession(WINBIO_BIOMETRIC_TYPE.WINBIO_TYPE_FINGERPRINT, WINBIO_POOL_TYPE.WINBIO_POOL_SYSTEM,
-                    WINBIO_SESSION_FLAGS.WINBIO_FLAG_DEFAULT, IntPtr.Zero, 0, IntPtr.Zero, ref session) == 0)
+                OpenSession(ref session) == 0)
             {
                 WINBIO_IDENTITY identity = CurrentUserIdentity();
                 IntPtr subFactorArray;
@@ -114,8 +113,7 @@ namespace winbioclasses
         public static uint DeleteTemplate(int finger)
         {
             IntPtr session = IntPtr.Zero;
-            uint hResult = WinBioAPIS.WinBioOpenSession(WINBIO_BIOMETRIC_TYPE.WINBIO_TYPE_FINGERPRINT, WINBIO_POOL_TYPE.WINBIO_POOL_SYSTEM,
-                WINBIO_SESSION_FLAGS.WINBIO_FLAG_DEFAULT, IntPtr.Zero, 0, IntPtr.Zero, ref session);
+            uint hResult = OpenSession(ref session);
 
             if (hResult == 0)
             {
@@ -199,8 +197,7 @@ namespace winbioclasses
         public static uint ConfigLED(uint ledState)
         {
             IntPtr session = IntPtr.Zero;
-            uint hResult = WinBioAPIS.WinBioOpenSession(WINBIO_BIOMETRIC_TYPE.WINBIO_TYPE_FINGERPRINT, WINBIO_POOL_TYPE.WINBIO_POOL_SYSTEM,
-                WINBIO_SESSION_FLAGS.WINBIO_FLAG_DEFAULT, IntPtr.Zero, 0, IntPtr.Zero, ref session);
+            uint hResult = OpenSession(ref session);
 
             if (hResult == 0)
             {
@@ -232,6 +229,15 @@ namespace winbioclasses
         public static bool UseGuidedEnrollment()
         {
             return isTouchSensor;
+        }
+
+        /// <summary>
+        /// A session on the system pool's fingerprint units.
+        /// </summary>
+        private static uint OpenSession(ref IntPtr session)
+        {
+            return WinBioAPIS.WinBioOpenSession(WINBIO_BIOMETRIC_TYPE.WINBIO_TYPE_FINGERPRINT, WINBIO_POOL_TYPE.WINBIO_POOL_SYSTEM,
+                WINBIO_SESSION_FLAGS.WINBIO_FLAG_DEFAULT, IntPtr.Zero, 0, IntPtr.Zero, ref session);
         }
 
         /// <summary>

@@ -84,8 +84,7 @@ namespace winbioclasses
             IntPtr session = IntPtr.Zero;
             count = 0;
 
-            if (NumberofSensors() > 0 &&
-                OpenSession(ref session) == 0)
+            if (NumberofSensors() > 0 && OpenSession(ref session) == 0)
             {
                 WINBIO_IDENTITY identity = CurrentUserIdentity();
                 IntPtr subFactorArray;

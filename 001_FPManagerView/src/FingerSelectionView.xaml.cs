@@ -2038,15 +2038,21 @@ namespace FPManager.View
             // A newer view, or the unload, replaces or clears hSession; this loop then ends.
             while (isViewLoaded && !worker.CancellationPending && hSession == session)
             {
+                // Functions holds the lock while it reads or changes the store; identification
+                // waits until it is done.
+                if (sessionLock)
+                {
+                    System.Threading.Thread.Sleep(100);
+                    continue;
+                }
+
                 uint unitId = 0;
                 WINBIO_IDENTITY identity = new WINBIO_IDENTITY();
                 WINBIO_BIOMETRIC_SUBTYPE subfactor = WINBIO_BIOMETRIC_SUBTYPE.WINBIO_SUBTYPE_NO_INFORMATION;
                 WINBIO_REJECT_DETAIL reject = WINBIO_REJECT_DETAIL.WINBIO_FP_SUCCESS;
 
                 // Blocks until a finger is swiped or the session is cancelled.
-                sessionLock = true;
                 hResult = winbioclasses.WinBioAPIS.WinBioIdentify(session, ref unitId, ref identity, ref subfactor, ref reject);
-                sessionLock = false;
 
                 // The view unloaded, or a newer one took over, while the call waited.
                 if (hSession != session)
@@ -2079,7 +2085,8 @@ namespace FPManager.View
                 }
                 else if (hResult == WINBIO_E_CANCELED)
                 {
-                    break;
+                    // Cancelled for work on the store, which holds sessionLock.
+                    continue;
                 }
                 else
                 {

@@ -83,6 +83,7 @@ namespace winbioclasses
             FingerPos[] fingers = new FingerPos[0];
             IntPtr session = IntPtr.Zero;
             count = 0;
+            LockIdentifySession();
 
             if (NumberofSensors() > 0 && OpenSession(ref session) == 0)
             {
@@ -102,6 +103,7 @@ namespace winbioclasses
                 }
                 WinBioAPIS.WinBioCloseSession(session);
             }
+            FingerSelectionView.sessionLock = false;
             return fingers;
         }
 
@@ -112,6 +114,7 @@ namespace winbioclasses
         public static uint DeleteTemplate(int finger)
         {
             IntPtr session = IntPtr.Zero;
+            LockIdentifySession();
             uint hResult = OpenSession(ref session);
 
             if (hResult == 0)
@@ -131,6 +134,7 @@ namespace winbioclasses
                     delete_template = true;
                 }
             }
+            FingerSelectionView.sessionLock = false;
             return hResult;
         }
 
@@ -228,6 +232,20 @@ namespace winbioclasses
         public static bool UseGuidedEnrollment()
         {
             return isTouchSensor;
+        }
+
+        /// <summary>
+        /// The selection page identifies fingers on its own session (FingerSelectionView.hSession)
+        /// while sessionLock is false. Work on the store sets the lock and cancels a pending
+        /// identification first, so that neither waits on the other; it clears the lock when done.
+        /// </summary>
+        private static void LockIdentifySession()
+        {
+            FingerSelectionView.sessionLock = true;
+            if (FingerSelectionView.hSession != IntPtr.Zero)
+            {
+                WinBioAPIS.WinBioCancel(FingerSelectionView.hSession);
+            }
         }
 
         /// <summary>

@@ -26,28 +26,40 @@ namespace GalroVan.Tests
             return p;
         }
 
+        // Calls an action with a stand-in session; returns its result and what it logged.
+        static ActionResult Run(Func<Session, ActionResult> action, out string log)
+        {
+            var output = new StringWriter();
+            TextWriter stdout = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                return action(new Session());
+            }
+            finally
+            {
+                Console.SetOut(stdout);
+                log = output.ToString();
+            }
+        }
+
+        [Fact]
+        public void CustomAction1_LogsAndSucceeds()
+        {
+            Assert.Equal(ActionResult.Success, Run(CustomActions.CustomAction1, out string log));
+            Assert.Contains("Begin CustomAction to Terminate Processes", log);
+        }
+
         [Fact]
         public void KillProcess_EndsSwipeMonitorAndBioControl_AndLogs()
         {
             Process swipe = Start("SwipeMonitor");
             Process bio = Start("BioControl");
-            var output = new StringWriter();
-            TextWriter stdout = Console.Out;
-            Console.SetOut(output);
-            ActionResult result;
-            try
-            {
-                result = CustomActions.KillProcess(new Session());
-            }
-            finally
-            {
-                Console.SetOut(stdout);
-            }
 
-            Assert.Equal(ActionResult.Success, result);
+            Assert.Equal(ActionResult.Success, Run(CustomActions.KillProcess, out string log));
             Assert.True(swipe.WaitForExit(5000));
             Assert.True(bio.WaitForExit(5000));
-            Assert.Contains("Begin Terminate Processes", output.ToString());
+            Assert.Contains("Begin Terminate Processes", log);
         }
 
         [Fact]

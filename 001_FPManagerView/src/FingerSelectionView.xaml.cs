@@ -285,12 +285,13 @@ namespace FPManager.View
 
             ValidityFMAWizardView.gTitleText.Text = FPManager.Resources.Strings.Str_AddOrRemoveFingerprints;
 
-            // Restores the boxes of the enrolled fingers. isenrolledfinghighlighted is still false
-            // here, so the Checked events these assignments raise leave
+            // Restores the boxes of the enrolled fingers. isenrolledfinghighlighted is false here,
+            // a second load included, so the Checked events these assignments raise leave
             // selectedfingerforenrollment alone. In every case the finger's flag is set before its
             // box is checked, so the Checked handler sees the finger as enrolled and skips
             // PageNavigation. Swapping the two lines would send the wizard to enrollment during
             // load.
+            isenrolledfinghighlighted = false;
             for (int i = 0; i < enrolledfingers_count; i++)
             {
                 // Positions are matched by their enum member name. A name with no case below
@@ -1713,6 +1714,8 @@ namespace FPManager.View
                            MessageBoxUtils.WPFMessageBox.Show(Application.Current.MainWindow,
                            Strings.Str_SecondEnrollWarning,
                            Strings.ValidityWizardDialog_Title, MessageBoxButton.YesNo, MessageBoxImage.None, MessageBoxResult.Yes);
+
+                MessageBoxUtils.WPFMessageBoxWindow.isDisplayed = false;
 
                 if (result == MessageBoxResult.Yes)
                 {

@@ -437,7 +437,7 @@ namespace FPManager.View
                     swipe_status.Foreground = Brushes.Yellow;
                     break;
                 case ENROLLSTATUS.FP_TOO_LEFT:
-                    swipe_status.Text = Strings.Str_TooRightSwipe;
+                    swipe_status.Text = Strings.Str_TooLeftSwipe;
                     swipe_status.Foreground = Brushes.Yellow;
                     break;
                 case ENROLLSTATUS.FP_TOO_LOW:

@@ -67,6 +67,7 @@ namespace FPManager.View
 			sessionLock = false;
 			loadPassword = false;
 			tabselection = false;
+			isenrolledfinghighlighted = false;
 			this.uncheckall();
 			enrollments = Functions.ListEnrolledFingers(ref numfing);
 			enrolledfingers = numfing;
@@ -2082,7 +2083,7 @@ namespace FPManager.View
 							this.swipe_prog.Foreground = Brushes.Red;
 							break;
 						case Types.ENROLLSTATUS.FP_TOO_LEFT:
-							this.swipe_prog.Text = FPManager.Resources.Strings.Str_TooRightSwipe;
+							this.swipe_prog.Text = FPManager.Resources.Strings.Str_TooLeftSwipe;
 							this.swipe_prog.Foreground = Brushes.Red;
 							break;
 						case Types.ENROLLSTATUS.FP_TOO_LOW:
@@ -2136,6 +2137,9 @@ namespace FPManager.View
 			selectedfingerforenrollment = 0;
 			isenrolledfinghighlighted = false;
 			this.uncheckall();
+			// Read again, so a finger removed on this page is not marked once more.
+			enrollments = Functions.ListEnrolledFingers(ref numfing);
+			enrolledfingers = numfing;
 			this.ReloadEnrollments();
 			if (enrolledfingers >= 1)
 			{

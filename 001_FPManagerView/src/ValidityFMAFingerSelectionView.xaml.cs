@@ -114,6 +114,8 @@ namespace FPManager.View
                 // that count, not aFingers.Length, so the array must hold at least that many
                 // entries.
                 winbiowrapper.Types.FingerPos[] aFingers = winbioclasses.Functions.ListEnrolledFingers(ref FingerSelectionErrorCode);
+                // False again on a second load, so restoring the boxes below picks no finger.
+                isenrolledfinghighlighted = false;
                 enrolledfingers = FingerSelectionErrorCode;
                 sessionLock = false;
                 ValidityFMAWizardView.gbtnNext.IsDefault = false;
@@ -198,9 +200,14 @@ namespace FPManager.View
             }
             catch (Exception exe)
             {
-                // Failures are only written to debug output. The page stays up with whatever
-                // fingers were marked before the throw.
+                // The failure goes to debug output and the user is told that the fingers could not
+                // be read. The page stays up with whatever fingers were marked before the throw.
                 Win32.OutputDebugString(exe.Message);
+                if (!MessageBoxUtils.WPFMessageBoxWindow.isDisplayed)
+                {
+                    _result = MessageBoxUtils.WPFMessageBox.Show(Application.Current.MainWindow, Strings.Str_EnumBiometricFail, ValidityFMAWizard.appTitle, MessageBoxButton.OK, MessageBoxImage.Exclamation, MessageBoxResult.OK, MessageBoxOptions.None);
+                    MessageBoxUtils.WPFMessageBoxWindow.isDisplayed = false;
+                }
             }
         }
 

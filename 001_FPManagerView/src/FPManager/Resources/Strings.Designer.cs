@@ -484,6 +484,12 @@ namespace FPManager.Resources {
             }
         }
         
+        public static string Str_TooLeftSwipe {
+            get {
+                return ResourceManager.GetString("Str_TooLeftSwipe", resourceCulture);
+            }
+        }
+        
         public static string Str_TooLowSwipe {
             get {
                 return ResourceManager.GetString("Str_TooLowSwipe", resourceCulture);

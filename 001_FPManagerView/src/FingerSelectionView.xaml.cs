@@ -2037,6 +2037,10 @@ namespace FPManager.View
                 return;
             }
             hSession = session;
+            // Only the signed-in user's own fingers count as a match.
+            SecurityIdentifier user;
+            using (WindowsIdentity current = WindowsIdentity.GetCurrent())
+                user = current.User;
 
             // A newer view, or the unload, replaces or clears hSession; this loop then ends.
             while (isViewLoaded && !worker.CancellationPending && hSession == session)
@@ -2066,7 +2070,7 @@ namespace FPManager.View
                 FingerInfo finger = null;
                 string status;
                 if (hResult == 0 && identity.Type == WINBIO_IDENTITY_TYPE.WINBIO_ID_TYPE_SID &&
-                    new SecurityIdentifier(identity.AccountSid, 0) == WindowsIdentity.GetCurrent().User)
+                    new SecurityIdentifier(identity.AccountSid, 0) == user)
                 {
                     for (int i = 1; i <= maxFingers; i++)
                     {

@@ -168,6 +168,11 @@ namespace FPManager.View
             {
                 Win32.OutputDebugString("Exception Reading Rgistry: " + exp.Message);
             }
+            finally
+            {
+                if (subkey != null)
+                    subkey.Close();
+            }
 
             // Unknown always falls back to the guided setting. Non-touch sensors ignore the
             // registry value entirely, so Guided1 survives only on touch sensors.

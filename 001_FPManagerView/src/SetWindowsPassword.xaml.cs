@@ -190,8 +190,11 @@ namespace FPManager.View
         string domain;
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
-          username = WindowsIdentity.GetCurrent().Name.Split('\\')[1];
-          domain = WindowsIdentity.GetCurrent().Name.Split('\\')[0];
+          using (WindowsIdentity identity = WindowsIdentity.GetCurrent())
+          {
+            username = identity.Name.Split('\\')[1];
+            domain = identity.Name.Split('\\')[0];
+          }
         }
     }
 }

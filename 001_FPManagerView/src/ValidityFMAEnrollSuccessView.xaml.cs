@@ -46,6 +46,8 @@ if (TPApp.Contains("LastPass"))
             }
             finally
             {
+                // The started app runs on; only this handle to it is let go.
+                proc.Dispose();
                 // Closes the host window whether or not the launch succeeded.
                 Window wnd = Window.GetWindow(this);
                 wnd.Close();

@@ -58,7 +58,9 @@ namespace FPManager
         /// </summary>
         public static int CheckWindowsPassword(string password)
         {
-            string[] account = WindowsIdentity.GetCurrent().Name.Split('\\');
+            string[] account;
+            using (WindowsIdentity user = WindowsIdentity.GetCurrent())
+                account = user.Name.Split('\\');
             IntPtr token;
             if (LogonUser(account[1], account[0], password, LOGON32_LOGON_INTERACTIVE, LOGON32_PROVIDER_DEFAULT, out token))
             {

@@ -176,7 +176,9 @@ namespace winbioclasses
         /// </summary>
         public static uint SetCredentials()
         {
-            string userName = WindowsIdentity.GetCurrent().Name;
+            string userName;
+            using (WindowsIdentity user = WindowsIdentity.GetCurrent())
+                userName = user.Name;
             string password = ValidityFMAPasswordView.mypwd;
             int size = 0;
             uint hResult = 0x80004005; // E_FAIL: the credential could not be packed
@@ -262,7 +264,9 @@ namespace winbioclasses
         /// </summary>
         private static WINBIO_IDENTITY CurrentUserIdentity()
         {
-            SecurityIdentifier sid = WindowsIdentity.GetCurrent().User;
+            SecurityIdentifier sid;
+            using (WindowsIdentity user = WindowsIdentity.GetCurrent())
+                sid = user.User;
             WINBIO_IDENTITY identity = new WINBIO_IDENTITY();
             identity.Type = WINBIO_IDENTITY_TYPE.WINBIO_ID_TYPE_SID;
             identity.AccountSidSize = (uint)sid.BinaryLength;

@@ -1,4 +1,4 @@
-// Stand-in for the three Windows Installer (DTF) types that 002_GalroVan/src/CustomActions.cs uses.
+// Stand-in for the three Windows Installer (DTF) types that GalroVan/src/CustomActions.cs uses.
 // Windows Installer, the host that creates a Session and calls a custom action, is not on these
 // machines, and a real Session only exists inside a running installation. This stand-in lets the
 // custom actions build and run here: a Session writes each log line to standard output, where the

@@ -1888,43 +1888,43 @@ namespace FPManager.View
 										switch (rejectDetail)
 										{
 											case Types.WINBIO_REJECT_DETAIL.WINBIO_FP_TOO_HIGH:
-												m_BackgroundWorker.ReportProgress(21);
+												m_BackgroundWorker.ReportProgress((int)Types.ENROLLSTATUS.FP_TOO_HIGH);
 												Win32.OutputDebugString("ValidityFMA: Enrollment --> Bad swipe, FPTooHigh");
 												break;
 											case Types.WINBIO_REJECT_DETAIL.WINBIO_FP_TOO_LOW:
-												m_BackgroundWorker.ReportProgress(22);
+												m_BackgroundWorker.ReportProgress((int)Types.ENROLLSTATUS.FP_TOO_LOW);
 												Win32.OutputDebugString("ValidityFMA: Enrollment --> Bad swipe, FPTooLow");
 												break;
 											case Types.WINBIO_REJECT_DETAIL.WINBIO_FP_TOO_LEFT:
-												m_BackgroundWorker.ReportProgress(23);
+												m_BackgroundWorker.ReportProgress((int)Types.ENROLLSTATUS.FP_TOO_LEFT);
 												Win32.OutputDebugString("ValidityFMA: Enrollment --> Bad swipe, FPTooLeft");
 												break;
 											case Types.WINBIO_REJECT_DETAIL.WINBIO_FP_TOO_RIGHT:
-												m_BackgroundWorker.ReportProgress(24);
+												m_BackgroundWorker.ReportProgress((int)Types.ENROLLSTATUS.FP_TOO_RIGHT);
 												Win32.OutputDebugString("ValidityFMA: Enrollment --> Bad swipe, FPTooRight");
 												break;
 											case Types.WINBIO_REJECT_DETAIL.WINBIO_FP_TOO_FAST:
-												m_BackgroundWorker.ReportProgress(25);
+												m_BackgroundWorker.ReportProgress((int)Types.ENROLLSTATUS.FP_TOO_FAST);
 												Win32.OutputDebugString("ValidityFMA: Enrollment --> Bad swipe, FPTooFast");
 												break;
 											case Types.WINBIO_REJECT_DETAIL.WINBIO_FP_TOO_SLOW:
-												m_BackgroundWorker.ReportProgress(26);
+												m_BackgroundWorker.ReportProgress((int)Types.ENROLLSTATUS.FP_TOO_SLOW);
 												Win32.OutputDebugString("ValidityFMA: Enrollment --> Bad swipe, FPTooSlow");
 												break;
 											case Types.WINBIO_REJECT_DETAIL.WINBIO_FP_POOR_QUALITY:
-												m_BackgroundWorker.ReportProgress(27);
+												m_BackgroundWorker.ReportProgress((int)Types.ENROLLSTATUS.FP_POOR_QUALITY);
 												Win32.OutputDebugString("ValidityFMA: Enrollment --> Bad swipe, FPPoorQuality");
 												break;
 											case Types.WINBIO_REJECT_DETAIL.WINBIO_FP_TOO_SKEWED:
-												m_BackgroundWorker.ReportProgress(28);
+												m_BackgroundWorker.ReportProgress((int)Types.ENROLLSTATUS.FP_TOO_SKEWED);
 												Win32.OutputDebugString("ValidityFMA: Enrollment --> Bad swipe, FPTooSkewed");
 												break;
 											case Types.WINBIO_REJECT_DETAIL.WINBIO_FP_TOO_SHORT:
-												m_BackgroundWorker.ReportProgress(29);
+												m_BackgroundWorker.ReportProgress((int)Types.ENROLLSTATUS.FP_TOO_SHORT);
 												Win32.OutputDebugString("ValidityFMA: Enrollment --> Bad swipe, FPTooShort");
 												break;
 											case Types.WINBIO_REJECT_DETAIL.WINBIO_FP_MERGE_FAILURE:
-												m_BackgroundWorker.ReportProgress(30);
+												m_BackgroundWorker.ReportProgress((int)Types.ENROLLSTATUS.FP_MERGE_FAILURE);
 												Win32.OutputDebugString("ValidityFMA: Enrollment --> Bad swipe, FPMergeFailure");
 												break;
 
@@ -1965,7 +1965,7 @@ namespace FPManager.View
 										sencount = Functions.NumberofSensors();
 										if (sencount == 0)
 										{
-											m_BackgroundWorker.ReportProgress(16);
+											m_BackgroundWorker.ReportProgress((int)Types.ENROLLSTATUS.SENSORDISCONNECTED);
 											noSensorconnected = true;
 										}
 										else

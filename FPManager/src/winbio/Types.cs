@@ -23,8 +23,8 @@ namespace winbiowrapper.Types
 
     /// <summary>
     /// Outcomes that the enrollment workers report through ReportProgress. SENSORDISCONNECTED and
-    /// FP_TOO_HIGH to FP_MERGE_FAILURE keep the numbers that ValidityFMAFingerSelectionEnrollView
-    /// reports directly (16 and 21 to 30).
+    /// FP_TOO_HIGH to FP_MERGE_FAILURE keep the numbers 16 and 21 to 30, clear of the progress
+    /// steps (15 and 100) that ValidityFMAFingerSelectionEnrollView reports beside them.
     /// </summary>
     public enum ENROLLSTATUS
     {

@@ -100,7 +100,7 @@ namespace FPManager.View
             // user picks a finger.
             ValidityFMAWizardView.gbtnBack.Foreground = System.Windows.Media.Brushes.Gray;
             ValidityFMAWizardView.gbtnBack.IsDefault = false;
-            int FingerSelectionErrorCode = 0;
+            int enrolledfingers_count = 0;
             ValidityFMAWizard.pageControl = "FingerSelection"; // for proper back and forward navigation
             // Clear all boxes before marking enrolled ones. A box that is already unchecked raises
             // no event; the others turn white through their Unchecked handlers.
@@ -110,13 +110,12 @@ namespace FPManager.View
             winbioclasses.Functions.delete_template = false;
             try
             {
-                // The count comes back through the ref argument, despite its name. The loop uses
-                // that count, not aFingers.Length, so the array must hold at least that many
-                // entries.
-                winbiowrapper.Types.FingerPos[] aFingers = winbioclasses.Functions.ListEnrolledFingers(ref FingerSelectionErrorCode);
+                // The count comes back through the ref argument. The loop uses that count, not
+                // aFingers.Length, so the array must hold at least that many entries.
+                winbiowrapper.Types.FingerPos[] aFingers = winbioclasses.Functions.ListEnrolledFingers(ref enrolledfingers_count);
                 // False again on a second load, so restoring the boxes below picks no finger.
                 isenrolledfinghighlighted = false;
-                enrolledfingers = FingerSelectionErrorCode;
+                enrolledfingers = enrolledfingers_count;
                 sessionLock = false;
                 ValidityFMAWizardView.gbtnNext.IsDefault = false;
                 // Next looks active only when at least one finger is already enrolled. With 0
@@ -129,7 +128,7 @@ namespace FPManager.View
                 {
                     ValidityFMAWizardView.gbtnNext.Foreground = System.Windows.Media.Brushes.Gray;
                 }
-                for (int i = 0; i < FingerSelectionErrorCode; i++)
+                for (int i = 0; i < enrolledfingers_count; i++)
                 {
                     // Matched on enum member names. Any other position is ignored and leaves no
                     // finger marked.

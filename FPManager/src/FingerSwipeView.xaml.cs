@@ -258,14 +258,14 @@ namespace FPManager.View
                 {
                     beginCapturePrompt = Strings.Str_PlaceFinger;
                     continueCapturePrompt = Strings.Str_LiftAndPlaceFinger;
-                    badCaptureStatus = Strings.Str_BadTouch; ;
+                    badCaptureStatus = Strings.Str_BadTouch;
                     poorQualityStatus = Strings.Str_BadTouch;
                 }
                 else
                 {
                     beginCapturePrompt = Strings.Str_PlaceFingerArea;
                     continueCapturePrompt = Strings.Str_LiftAndPlaceFingerArea;
-                    badCaptureStatus = Strings.Str_BadTouchGuided; ;
+                    badCaptureStatus = Strings.Str_BadTouchGuided;
                     poorQualityStatus = Strings.Str_BadTouchGuided;
                 }
             }
@@ -273,7 +273,7 @@ namespace FPManager.View
             {
                 beginCapturePrompt = Strings.Str_WaitingForSwipe;
                 continueCapturePrompt = Strings.Str_WaitingForSwipeAgain;
-                badCaptureStatus = Strings.Str_BadSwipe; ;
+                badCaptureStatus = Strings.Str_BadSwipe;
                 poorQualityStatus = Strings.Str_PoorQualitySwipe;
                 iMaxExpectedSwipes = 5;
             }
@@ -726,18 +726,12 @@ namespace FPManager.View
                         IntPtr ioctlInBuffer = Marshal.AllocHGlobal(Marshal.SizeOf(empty));
                         Marshal.StructureToPtr(empty, ioctlInBuffer, false);
 
-                        uint ioctlOutBufferinit = 0;
                         // Preset value for the in/out buffer. If the control call fails,
                         // fingerstate stays at its default regardless of this preset.
-                        ioctlOutBufferinit = 9;
+                        uint ioctlOutBufferinit = 9;
 
                         IntPtr ioctlInOutBuffer = Marshal.AllocHGlobal(Marshal.SizeOf(ioctlOutBufferinit));
                         Marshal.StructureToPtr(ioctlOutBufferinit, ioctlInOutBuffer, false);
-
-                        uint ldata = (uint)Marshal.PtrToStructure(ioctlInOutBuffer, typeof(uint));
-
-
-                        hResult = ldata;
 
                         hResult = WinBioAPIS.WinBioControlUnit(hSession,
                                                         Functions.unitid_global,
@@ -793,15 +787,10 @@ namespace FPManager.View
                 IntPtr ioctlInBuffer = Marshal.AllocHGlobal(Marshal.SizeOf(empty));
                 Marshal.StructureToPtr(empty, ioctlInBuffer, false);
 
-                uint ioctlOutBufferinit = 0;
-                ioctlOutBufferinit = 9;
+                uint ioctlOutBufferinit = 9;
 
                 IntPtr ioctlInOutBuffer = Marshal.AllocHGlobal(Marshal.SizeOf(ioctlOutBufferinit));
                 Marshal.StructureToPtr(ioctlOutBufferinit, ioctlInOutBuffer, false);
-
-                uint ldata = (uint)Marshal.PtrToStructure(ioctlInOutBuffer, typeof(uint));
-
-                hResult = ldata;
 
                 hResult = WinBioAPIS.WinBioControlUnit(hSession,
                                                 Functions.unitid_global,

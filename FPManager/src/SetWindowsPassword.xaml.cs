@@ -66,7 +66,7 @@ namespace FPManager.View
         private void save_btn_Click(object sender, RoutedEventArgs e)
         {
             //Check for password entry is empty
-            if (passwordBox1.Password.ToString()==string.Empty)
+            if (passwordBox1.Password==string.Empty)
             {
                 // The isDisplayed guard stops a second message box from stacking on one already
                 // open. It is reset once Show returns.
@@ -90,7 +90,7 @@ namespace FPManager.View
                 {
                     // The old password is passed as "" because this window serves accounts that
                     // have no password. Any nonzero return is a failure code.
-                    uint ret = NetUserChangePassword(domain, username, "", passwordBox1.Password.ToString()); ;
+                    uint ret = NetUserChangePassword(domain, username, "", passwordBox1.Password);
                     if (ret !=0)
                     {
                         if (!MessageBoxUtils.WPFMessageBoxWindow.isDisplayed)

@@ -24,7 +24,6 @@ namespace FPManager.View
 
         private void getstarted_Click(object sender, RoutedEventArgs e)
         {
-            ProcessStartInfo procstrtInfo = new ProcessStartInfo();
             Process proc = new Process();
             try
             {

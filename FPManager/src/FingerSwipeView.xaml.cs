@@ -218,7 +218,7 @@ namespace FPManager.View
                     BitmapImage enroll = new BitmapImage(new Uri(imagePath));
                     enrollPromptImages.Add(enroll);
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
                     //If we fail to load an image, that's fine.  We'll reuse images on display
                 }
@@ -229,7 +229,7 @@ namespace FPManager.View
                     BitmapImage success = new BitmapImage(new Uri(imagePath));
                     enrollSuccessImages.Add(success);
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
                     //If we fail to load an image, that's fine.  We'll reuse images on display
                 }
@@ -240,7 +240,7 @@ namespace FPManager.View
                     BitmapImage error = new BitmapImage(new Uri(imagePath));
                     enrollErrorImages.Add(error);
                 }
-                catch (Exception e)
+                catch (Exception)
                 {
                     //If we fail to load an image, that's fine.  We'll reuse images on display
                 }
@@ -318,8 +318,8 @@ namespace FPManager.View
             fp_grid.Background = fpBackBrush;
             // The finger subfactor number selects the matching Enrolling image, for example
             // Enrolling3.png for subfactor 3.
-            int lb_currentfinger = Convert.ToByte(Functions.DetermineSubfactor(selectedfinger));
-            CurrentlyEnrollling.Source = new BitmapImage(new Uri("pack://application:,,,/FPManager;component/View/Resources/Images/Enrolling" + lb_currentfinger + ".png"));
+            int currentfinger = Convert.ToByte(Functions.DetermineSubfactor(selectedfinger));
+            CurrentlyEnrollling.Source = new BitmapImage(new Uri("pack://application:,,,/FPManager;component/View/Resources/Images/Enrolling" + currentfinger + ".png"));
 
             Functions.ConfigLED(Functions.HP_SENSOR_LED_STATE_ACTIVE);
             ValidityFMAWizard.pageControl = "Enrollment";

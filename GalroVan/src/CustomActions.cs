@@ -17,12 +17,12 @@ namespace GalroVan
         {
             session.Log("Begin Terminate Processes");
             // Names carry no ".exe" suffix; no match yields an empty array.
-            Process[] myProc = Process.GetProcessesByName("SwipeMonitor");
+            Process[] swipeMonitorProc = Process.GetProcessesByName("SwipeMonitor");
             Process[] bioCntrlProc = Process.GetProcessesByName("BioControl");
 
             // Each process has its own try, so a failure on one process does not skip the ones
             // after it; the error is dropped and setup still succeeds.
-            foreach (Process proc in myProc)
+            foreach (Process proc in swipeMonitorProc)
             {
                 try
                 {
